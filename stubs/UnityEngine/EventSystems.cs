@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.EventSystems.EventSystem: only its enabled flag (Behaviour) is used.
+namespace UnityEngine.EventSystems
+{
+	public class EventSystem : MonoBehaviour { }
+}
