@@ -22,7 +22,7 @@ public static class Program
 			if (args[i] == "--data") { data = args[i + 1]; }
 		}
 		Directory.CreateDirectory(data);
-		Application.persistentDataPath = Path.GetFullPath(data);
+		Application.persistentDataPath = System.IO.Path.GetFullPath(data);
 
 		SceneManager.sceneLoaded += (scene, mode) => BuildScene(scene.name);
 		SceneManager.LoadScene("Boot");

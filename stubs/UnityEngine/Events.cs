@@ -13,8 +13,6 @@ namespace UnityEngine.Events
 		[NonSerialized] UnityAction m_Calls;
 
 		public void AddListener(UnityAction call) { m_Calls += call; }
-		public void RemoveListener(UnityAction call) { m_Calls -= call; }
-		public void RemoveAllListeners() { m_Calls = null; }
 		public void Invoke() { m_Calls?.Invoke(); }
 	}
 }

@@ -144,7 +144,7 @@ public class SaveDataManager : Singleton<SaveDataManager>
             using (CryptoStream cs = new CryptoStream(stream, aes.CreateDecryptor(), CryptoStreamMode.Read))
             {
                 byte[] jsonBytes = new byte[data.Length];
-                cs.Read(jsonBytes, 0, jsonBytes.Length);
+                cs.ReadAtLeast(jsonBytes, jsonBytes.Length, false);
 
                 json = Encoding.UTF8.GetString(jsonBytes).Trim('\0');
             }

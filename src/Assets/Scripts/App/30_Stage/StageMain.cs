@@ -1279,7 +1279,7 @@ public class StageMain : Singleton<StageMain>
 	}
 
 	bool HasTutorial(){
-		return (m_Tutorial.GetCurrntStageTutorialID() == GameTutorialManager.TutorialID.None) ? false : true;
+		return (m_Tutorial.GetCurrntStageTutorialID() == GameTutorialManager.TutorialID.NONE) ? false : true;
 	}
 
 	bool HasStory(int timing){

@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.AudioSource: no sound; playing until the clip's length has passed (from Time.time) unless it loops.
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop;
+		[System.NonSerialized] bool m_Playing;
+		[System.NonSerialized] float m_Start, m_OneShotEnd;
+
+		public bool isPlaying
+		{
+			get { return m_Playing && clip != null && (loop || Time.time - m_Start < clip.length) || Time.time < m_OneShotEnd; }
+		}
+
+		public void Play() { m_Playing = true; m_Start = Time.time; }
+		public void Stop() { m_Playing = false; m_OneShotEnd = 0f; }
+
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+		{
+			if (clip != null) m_OneShotEnd = Mathf.Max(m_OneShotEnd, Time.time + clip.length);
+		}
+	}
+}

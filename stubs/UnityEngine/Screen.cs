@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Screen (a 540x960 portrait screen) and SleepTimeout.
+namespace UnityEngine
+{
+	public sealed class Screen
+	{
+		public static int width { get { return 540; } }
+		public static int height { get { return 960; } }
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+	}
+
+	public sealed class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+}
