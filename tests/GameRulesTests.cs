@@ -1,0 +1,162 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The Boot managers, made in this process once, as the Boot scene makes them.
+public class BootFixture
+{
+	public BootFixture()
+	{
+		Application.persistentDataPath = HostRun.NewDataDir();
+		if (Singleton<MasterDBManager>.GetInstance() != null) { return; }
+		new GameObject("MasterDBManager").AddComponent<MasterDBManager>();
+		new GameObject("SaveDataManager").AddComponent<SaveDataManager>();
+		new GameObject("SoundManager").AddComponent<SoundManager>();
+		new GameObject("GameSceneManager").AddComponent<GameSceneManager>();
+	}
+
+	public SaveData NewSave()
+	{
+		var save = new SaveData();
+		save.Init();
+		return save;
+	}
+}
+
+public class GameRulesTests : IClassFixture<BootFixture>
+{
+	readonly BootFixture m_Boot;
+
+	public GameRulesTests(BootFixture boot) { m_Boot = boot; }
+
+	[Fact]
+	public void HeartsAreSpentUntilNoneAndComeBackAllAtOnce()
+	{
+		SaveData save = m_Boot.NewSave();
+		Assert.Equal(SaveData.STAMINA_MAX, save.GetStamina());
+		for (int i = 0; i < SaveData.STAMINA_MAX; i++) {
+			Assert.True(save.UseStamina());
+		}
+		Assert.Equal(0, save.GetStamina());
+		Assert.False(save.UseStamina());
+		Assert.InRange(save.GetStaminaRecoveryTime().TotalMinutes, 14 * 5, 15 * 5);
+
+		save.RecoverStaminaAll();
+		Assert.Equal(SaveData.STAMINA_MAX, save.GetStamina());
+	}
+
+	[Fact]
+	public void HundredCoinsGiveAHeartKeptInStockWhenHeartsAreFull()
+	{
+		SaveData save = m_Boot.NewSave();
+		Assert.False(save.AddCoin(SaveData.COIN_MAX - 1));
+		Assert.True(save.AddCoin(1));
+		Assert.Equal(0, save.coinNum);
+		Assert.Equal(SaveData.COIN_MAX, save.GetTotalCoinNum());
+		Assert.Equal(1, save.GetCoinStamina());
+
+		// the stocked heart is spent before the five
+		Assert.True(save.UseStamina());
+		Assert.Equal(0, save.GetCoinStamina());
+		Assert.Equal(SaveData.STAMINA_MAX, save.GetStamina());
+
+		// with a heart missing, the coin heart fills it
+		save.UseStamina();
+		save.AddCoin(SaveData.COIN_MAX);
+		Assert.Equal(SaveData.STAMINA_MAX, save.GetStamina());
+		Assert.Equal(0, save.GetCoinStamina());
+	}
+
+	[Fact]
+	public void MarksCountAClearAndAClearUnderTheTargetTime()
+	{
+		SaveData save = m_Boot.NewSave();
+		int total;
+		// the first stage of each area is open (59:59) but not cleared
+		Assert.Equal(SaveData.SEC_MAX, save.GetStageClearSec(1));
+		Assert.Equal(-1, save.GetStageClearSec(2));
+		Assert.Equal(0, save.GetTotalAllStageCompleteNum(out total));
+		Assert.Equal(MasterDBManager.GetStageMastContainer().item.Count * 2, total);
+
+		int target = MasterDBManager.GetStageMast(1).targetSec;
+		save.SetStageClearSec(1, target + 1);
+		Assert.True(save.IsStageClear(1));
+		Assert.False(save.IsStageClearTarget(1));
+		save.SetStageClearSec(2, target);
+		Assert.Equal(3, save.GetTotalAreaStageCompleteNum(1, out total));
+		Assert.Equal(4, total);
+		Assert.Equal(((target + 1) + target) * 1000, save.GetAreaClearMilliSec(1));
+		Assert.Equal(-1, save.GetAreaClearMilliSec(2));
+	}
+
+	[Fact]
+	public void SaveDataRoundTripsThroughJsonUtility()
+	{
+		SaveData save = m_Boot.NewSave();
+		save.AddCoin(7);
+		save.UseStamina();
+		save.SetStageClearSec(2, 12.5f);
+		save.SetAreaNewOpen(2);
+		save.stageID = 2;
+
+		SaveData loaded = m_Boot.NewSave();
+		loaded.Set(JsonUtility.FromJson<SaveData>(JsonUtility.ToJson(save)));
+		Assert.Equal(7, loaded.coinNum);
+		Assert.Equal(SaveData.STAMINA_MAX - 1, loaded.GetStamina());
+		Assert.Equal(12.5f, loaded.GetStageClearSec(2));
+		Assert.True(loaded.IsAreaNewOpen(2));
+		Assert.Equal(2, loaded.stageID);
+	}
+
+	[Fact]
+	public void TimerTextShowsMinutesSecondsHundredthsOrNoRecord()
+	{
+		Assert.Equal("01:02.50", StageMain.GetTimerText(62.5f));
+		Assert.Equal("--:--.--", StageMain.GetTimerText(3599f));
+		Assert.Equal("59:59.00", StageMain.GetTimerText(3599f, false));
+	}
+
+	[Fact]
+	public void StoriesOpenAnAreaAtItsFirstStageAndCloseItAtItsLast()
+	{
+		Object.Instantiate(Resources.Load<GameObject>("UI/Story/StoryManager"));
+		Assert.True(StoryManager.HasStory(1, 0));
+		Assert.False(StoryManager.HasStory(2, 0));
+		Assert.False(StoryManager.HasStory(1, 1));
+		Assert.True(StoryManager.HasStory(2, 1));
+		Assert.True(StoryManager.HasStory(3, 0));
+		Assert.False(StoryManager.HasStory(4, 1));
+		Assert.Equal("story_001_2_in", StoryManager.GetAnimaStateName(StoryID.STORY_001, 2));
+		Assert.Equal("story_out", StoryManager.GetAnimaStateName(StoryID.STORY_001, 3));
+	}
+
+	[Fact]
+	public void StageSetEditorSetsGetsAndStartsItsStage()
+	{
+		var editor = new GameObject("StageSetEditor").AddComponent<StageSetEditor>();
+		editor.cam = new GameObject("Camera").AddComponent<Camera>();
+		editor.stageID = 2;
+		StageSetData data = JsonUtility.FromJson<StageSetData>(Resources.Load<TextAsset>("Stage/stage_0002").text);
+
+		editor.SetStageSetData(data);
+		Assert.True(editor.cam.orthographicSize > 2);
+
+		// the bumper line's own bumpers are set objects too
+		StageSetData back = editor.GetStageSetData();
+		Assert.True(back.setObj.Length >= data.setObj.Length);
+		foreach (StageSetObjectData obj in data.setObj) {
+			Assert.Contains(back.setObj, o => o.resPath == obj.resPath && o.category == obj.category
+				&& o.prmInt01 == obj.prmInt01 && o.prmFlt01 == obj.prmFlt01 && o.prmVec01.Equals(obj.prmVec01));
+		}
+
+		EngineLoop.Step();
+		Assert.Equal(2, StageMain.stageID);
+		Assert.Equal(GameSceneManager.GameSceneType.Stage, GameSceneManager.GetCurrSceneType());
+		editor.Clear();
+		Object.Destroy(editor.gameObject);
+		Object.Destroy(editor.cam.gameObject);
+		EngineLoop.Step();
+	}
+}
