@@ -99,12 +99,14 @@ public class JobTests
 	public void TitleOptionBgmSwitchKeptLeaderboardsAndStart()
 	{
 		string data = HostRun.NewDataDir();
-		string output = HostRun.Run("wait 2\nfind Animator\nclick option\nwait 1\nfind Animator\ntap 100 100\nwait 1.5\nfind Animator\n"
-			+ "find Image\nclick bgm\nfind Image\nclick leaderboard\nwait 0.5\nclick start\nwait 3\n", data);
+		// back to the title after a clear: the achievement was reported at the result
+		string output = HostRun.Run(Clear1 + "click return\nwait 5\nclick back\nwait 5\nclick back\nwait 2\nfind Animator\nclick option\nwait 1\nfind Animator\ntap 100 100\nwait 1.5\nfind Animator\n"
+			+ "find Image\nclick bgm\nfind Image\nclick leaderboard\nwait 0.5\nclick achievement\nwait 0.5\nclick start\nwait 3\n", data);
 		string[] animators = output.Split('\n').Where(l => l.StartsWith("Animator: ")).ToArray();
 		Assert.True(string.Compare(animators[1], animators[0]) > 0 && string.Compare(animators[2], animators[1]) < 0, string.Join(",", animators));
 		Assert.Contains("Image: 1\nImage: 2\n", output);
-		Assert.Contains("leaderboard: leaderboard_total_play_count = ", output);
+		Assert.Contains("leaderboard: leaderboard_total_coin = 1\n", output);
+		Assert.Contains("achievement: achievement_area_complete_1 = 50\n", output);
 		Assert.EndsWith("scene: StageSelect\n", output);
 		// the BGM switch stays off at the next start
 		Assert.Contains("Image: 2\n", HostRun.Run("wait 1\nfind Image\n", data));

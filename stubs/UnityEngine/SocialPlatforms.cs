@@ -22,8 +22,8 @@ namespace UnityEngine
 			public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
 		}
 
-		public static readonly Dictionary<string, long> reportedScores = new Dictionary<string, long>();
-		public static readonly Dictionary<string, double> reportedProgress = new Dictionary<string, double>();
+		static readonly Dictionary<string, long> reportedScores = new Dictionary<string, long>();
+		static readonly Dictionary<string, double> reportedProgress = new Dictionary<string, double>();
 		public static ILocalUser localUser { get; } = new LocalUser();
 
 		public static void ReportScore(long score, string board, Action<bool> callback)

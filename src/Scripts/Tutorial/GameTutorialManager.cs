@@ -9,8 +9,6 @@ public class GameTutorialManager : MonoBehaviour {
 	{
 		NONE = -1,
 		TUTORIAL_001 = 0,
-		TUTORIAL_002,
-		TUTORIAL_003,
 	}
 
 	/// <summary>IDごとのチュートリアルプレハブ</summary>
