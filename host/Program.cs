@@ -174,6 +174,9 @@ public static class Program
 			select.canvas = canvas;
 			select.eventSystem = events;
 			select.effectCam = cam;
+			// the stage detail's preview loads a stage whose gimmicks start here
+			Add<StageFlagManager>();
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Object/Effect/GimmickEffectManager"));
 			break;
 		case "Stage":
 			StageMain stage = main.GetComponent<StageMain>();
