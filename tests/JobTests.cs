@@ -150,27 +150,34 @@ public class JobTests
 	}
 
 	[Fact]
-	public void EveryGimmickIsOnTheWayToTheGoal()
+	public void EveryGimmickActsOnTheBallOnTheWayToTheGoal()
 	{
 		const string finds = "find GimmickBumper\nfind GimmickBumperLine\nfind GimmickBlackhole\nfind GimmickWind\nfind GimmickWarp\n"
 			+ "find GimmickSwitch\nfind GimmickLauncher\nfind GimmickMidPoint\nfind MapCapsule\nfind GimmickCoin\nfind GimmickCoinMove\n"
 			+ "find GimmickCoinRoll\nfind GimmickMoveObject\nfind GimmickRollObject\nfind GimmickEnemy\nfind MapNeedle\n"
 			+ "find GimmickGear\nfind GimmickSlider\nfind GimmickBall\n";
-		string output = HostRun.Run(Clear1 + "click next\nwait 7\n" + finds + "wait 9\nshow\nclick return\nwait 3\n" + Story
-			+ "wait 4\nclick back\nwait 5\nclick area002\nwait 2\nclick 3\nwait 1\nclick start\nwait 3\n" + Story + "wait 7\n" + finds
-			+ "wait 9\nshow\nclick next\nwait 7\n" + finds + "wait 9\nshow\n");
+		string watch = string.Concat(Enumerable.Repeat("wait 0.2\nshow\n", 50)) + "wait 4\n";
+		// stage 2: a tap right of the ball at the checkpoint throws it into the needle;
+		// stage 3: a tap above the ball sends a wave to the switch, which wakes the launcher
+		string output = HostRun.Run(Clear1 + "click next\nwait 6\n" + finds + "wait 3.3\ntap 400 450\n" + watch + "click return\nwait 3\n" + Story
+			+ "wait 4\nclick back\nwait 5\nclick area002\nwait 2\nclick 3\nwait 1\nclick start\nwait 3\n" + Story
+			+ finds + "wait 2.4\ntap 270 640\n" + watch + "click next\nwait 6\n" + finds + watch);
 		foreach (string name in finds.Split('\n').Where(l => l.Length > 0).Select(l => l.Substring(5))) {
-			Assert.Contains(name + ": ", output);
 			Assert.Matches(name + ": [1-9]", output);
 		}
-		string[] results = Shows(output).Where(s => s.Contains("ui_result(Clone)/time/time")).ToArray();
-		Assert.Equal(3, results.Length);
-		Assert.Contains("ui_result(Clone)/stagename/number = STAGE 2\n", results[0]);
-		Assert.Contains("ui_result(Clone)/stagename/number = STAGE 3\n", results[1]);
-		Assert.Contains("ui_result(Clone)/stagename/number = STAGE 4\n", results[2]);
-		// coins on the way: stage 1's, the moving coin, the coin ring, stage 4's
-		int coins = int.Parse(results[2].Split('\n').First(l => l.Contains("ui_game(Clone)/coin/text001")).Split(" = ")[1]);
-		Assert.True(coins >= 4, "coins: " + coins);
+		string[] stages = output.Split("GimmickBumper: ");
+		string[][] sounds = {
+			new[] { "se_gmk_bumper", "se_gmk_blackhole", "se_gmk_midpoint", "se_player_damage", "se_gmk_coin", "se_stage_goal" },
+			new[] { "se_gmk_switch", "se_gmk_launcher", "se_gmk_warp", "se_gmk_coin", "se_stage_goal" },
+			new[] { "se_gmk_coin", "se_stage_goal" },
+		};
+		for (int i = 0; i < 3; i++) {
+			foreach (string sound in sounds[i]) {
+				Assert.Contains("sound: " + sound + "\n", stages[i + 1]);
+			}
+			Assert.Contains("ui_result(Clone)/stagename/number = STAGE " + (i + 2) + "\n", stages[i + 1]);
+		}
+		Assert.Contains("ui_game(Clone)/plus/text = +5 sec\n", stages[1]);
 	}
 
 	[Fact]
@@ -195,12 +202,16 @@ public class JobTests
 	public void StoriesOpenAndCloseTheArea()
 	{
 		string output = HostRun.Run(ToStage1 + "show\n" + Story + Tap + "wait 12\nclick next\nwait 16\nclick return\nwait 1\nshow\n"
-			+ Story + "wait 3\n");
+			+ Story + "wait 3\nshow\n");
 		string[] shows = Shows(output);
 		Assert.Contains("story_001(Clone)/serif/001 = Where am I?\n", shows[0]);
 		Assert.Contains("sound: bgm_game_story\n", shows[0]);
 		Assert.Contains("story_002(Clone)/serif/001 = Found the first egg!\n", shows[1]);
-		Assert.EndsWith("scene: StageSelect\n", output);
+		// back on the stage select, the area is complete: its medal shows
+		Assert.StartsWith("StageSelect\n", shows[2]);
+		Assert.Contains("ui_footer(Clone)/clearnumber/text001 = 4/4\n", shows[2]);
+		Assert.Contains("null/medal(Clone)/area001 = MEDAL 1\n", shows[2]);
+		Assert.DoesNotContain("MEDAL 2", shows[2]);
 	}
 
 	[Fact]
