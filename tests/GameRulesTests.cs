@@ -111,6 +111,38 @@ public class GameRulesTests : IClassFixture<BootFixture>
 	}
 
 	[Fact]
+	public void AnOlderSaveWithFewerStagesKeepsTheNewStagesAsNew()
+	{
+		SaveData old = m_Boot.NewSave();
+		old.SetStageClearSec(1, 4f);
+		string json = JsonUtility.ToJson(old).Replace("\"m_StageClearSec\":[4.0,-1.0,", "\"m_StageClearSec\":[4.0,");
+		Assert.Contains("\"m_StageClearSec\":[4.0,3599.0,-1.0]", json);
+
+		SaveData loaded = m_Boot.NewSave();
+		loaded.Set(JsonUtility.FromJson<SaveData>(json.Replace("\"m_StagePlayCount\":[1,0,", "\"m_StagePlayCount\":[1,")));
+		Assert.Equal(4f, loaded.GetStageClearSec(1));
+		Assert.Equal(SaveData.SEC_MAX, loaded.GetStageClearSec(2));
+		Assert.Equal(-1f, loaded.GetStageClearSec(4));
+		// ids outside the master are no stages: nothing is kept for them
+		loaded.SetStageClearSec(99, 1f);
+		loaded.AddStagePlayCount(99);
+		Assert.Equal(-1f, loaded.GetStageClearSec(99));
+		Assert.Equal(0, loaded.GetStagePlayCount(99));
+	}
+
+	[Fact]
+	public void MasterLookupsGiveNothingForUnknownTagsAndIds()
+	{
+		Assert.Equal(string.Empty, MasterDBManager.GetLocalText(TextTag.Max));
+		Assert.Equal(string.Empty, MasterDBManager.GetLocalText("NO_SUCH_TAG"));
+		Assert.Equal(string.Empty, MasterDBManager.GetSoundSEFileName("SE_NO_SUCH"));
+		Assert.Null(MasterDBManager.GetStageMast(99));
+		Assert.Null(MasterDBManager.GetStageAreaMastFromStageID(99));
+		Assert.Equal(new[] { 1, 2 }, MasterDBManager.GetStageMastFromAreaID(1).ConvertAll(m => m.stageID));
+		Assert.Equal("STAGE 3", string.Format(TextManager.GetText(TextTag.COMMON_STAGE_NAME), 3));
+	}
+
+	[Fact]
 	public void TimerTextShowsMinutesSecondsHundredthsOrNoRecord()
 	{
 		Assert.Equal("01:02.50", StageMain.GetTimerText(62.5f));
