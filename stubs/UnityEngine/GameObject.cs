@@ -27,7 +27,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return (Transform)m_Components[0]; } }
-		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy { get { return !m_IsAsset && ActiveIgnoringAsset; } }
 		internal bool ActiveIgnoringAsset { get { var p = transform.parent; return m_ActiveSelf && (p == null || p.gameObject.ActiveIgnoringAsset); } }
 
