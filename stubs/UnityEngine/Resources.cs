@@ -44,7 +44,6 @@ namespace UnityEngine
 				else if (exts != null) asset = new TextAsset { name = name, m_Bytes = File.ReadAllBytes(file) };
 				else
 				{
-					if (type.IsAbstract) type = type.Assembly.GetTypes().First(t => !t.IsAbstract && type.IsAssignableFrom(t));
 					asset = (Object)Activator.CreateInstance(type, true);
 					asset.name = name;
 				}
@@ -55,23 +54,12 @@ namespace UnityEngine
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
 
-		// Unity's resource paths ignore case; the file system here doesn't.
 		static string FindFile(string path, string[] exts)
 		{
-			string dir = Folder;
-			var parts = path.Split('/');
-			for (int i = 0; i < parts.Length - 1; i++)
-			{
-				if (!Directory.Exists(dir)) return null;
-				dir = Directory.GetDirectories(dir).FirstOrDefault(d => string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase));
-				if (dir == null) return null;
-			}
+			string full = Path.Combine(Folder, path), dir = Path.GetDirectoryName(full);
 			if (!Directory.Exists(dir)) return null;
-			var files = Directory.GetFiles(dir).Where(f => string.Equals(Path.GetFileNameWithoutExtension(f), parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase)).OrderBy(f => f);
-			if (exts == null) return files.FirstOrDefault();
-			foreach (var e in exts)
-				foreach (var f in files) if (string.Equals(Path.GetExtension(f), e, StringComparison.OrdinalIgnoreCase)) return f;
-			return null;
+			if (exts == null) return Directory.GetFiles(dir, Path.GetFileName(full) + ".*").OrderBy(f => f).FirstOrDefault();
+			return exts.Select(e => full + e).FirstOrDefault(File.Exists);
 		}
 
 		static float WavLength(string file)
