@@ -35,7 +35,6 @@ namespace UnityEngine
 		internal bool m_Awoken, m_Started, m_EnableCalled;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			var m = EngineLoop.FindMethod(GetType(), methodName);
@@ -44,8 +43,6 @@ namespace UnityEngine
 			return EngineLoop.StartCoroutine(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.m_MethodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.m_Root == routine); }
-		public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 	}
 }

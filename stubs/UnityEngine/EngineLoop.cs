@@ -18,7 +18,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal string m_MethodName;
-		internal IEnumerator m_Root;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal object m_Wait;
 		internal float m_Until;
@@ -173,7 +172,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { m_Owner = mb, m_MethodName = methodName, m_Root = routine };
+			var co = new Coroutine { m_Owner = mb, m_MethodName = methodName };
 			co.m_Stack.Push(routine);
 			s_Coroutines.Add(co);
 			Advance(co);

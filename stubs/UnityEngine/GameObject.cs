@@ -13,14 +13,12 @@ namespace UnityEngine
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_ActiveSelf = true, m_IsAsset, m_DontDestroy;
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			m_IsAsset = s_AssetMode;
 			if (!m_IsAsset) s_Scene.Add(this);
 			Attach(new Transform());
-			foreach (var t in components) AddComponent(t);
 		}
 
 		internal void Attach(Component c) { c.m_GameObject = this; m_Components.Add(c); }
