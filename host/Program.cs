@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public static class Program
 {
 	const int FPS = 60;
-	static bool s_Quit;
+	static Camera s_Camera;
 
 	public static int Main(string[] args)
 	{
@@ -68,9 +68,14 @@ public static class Program
 			Show();
 			break;
 		case "find":
-			Type type = FindType(w[1]);
-			int n = type == null ? 0 : UnityEngine.Object.FindObjectsOfType(type).Length;
-			Console.WriteLine(w[1] + ": " + n);
+			Find(w[1]);
+			break;
+		case "home":
+			EngineLoop.ApplicationPause(true); Step(1);
+			EngineLoop.ApplicationPause(false); Step(1);
+			break;
+		case "edit":
+			Edit(int.Parse(w[1]));
 			break;
 		default:
 			Console.WriteLine("unknown command: " + w[0]);
@@ -86,16 +91,16 @@ public static class Program
 	{
 		for (int i = 0; i < frames; i++) {
 			EngineLoop.Step();
-			if (Application.isQuitRequested && !s_Quit) {
-				s_Quit = true;
+			if (Application.isQuitRequested) {
 				Console.WriteLine("quit");
+				Environment.Exit(0);
 			}
 		}
 	}
 
 	static void Click(string name)
 	{
-		Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name
+		Button button = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == name
 			|| b.GetComponentsInChildren<Text>().Any(t => t.text == name));
 		if (button == null) {
 			Console.WriteLine("click: no button " + name);
@@ -119,9 +124,39 @@ public static class Program
 			Console.WriteLine("button: " + b.name);
 		}
 		foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying)) {
-			Console.WriteLine("sound: " + a.clip.name);
+			Console.WriteLine("sound: " + a.clip.name + " " + N(a.volume));
 		}
 		Console.WriteLine("gravity: " + Physics2D.gravity.x.ToString("0.##") + " " + Physics2D.gravity.y.ToString("0.##"));
+	}
+
+	static string N(float f) { return f.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
+
+	// the count, then each one's name, its screen position in tap's pixels and its z rotation
+	static void Find(string name)
+	{
+		Type type = FindType(name);
+		UnityEngine.Object[] found = type == null ? new UnityEngine.Object[0] : UnityEngine.Object.FindObjectsOfType(type);
+		Console.WriteLine(name + ": " + found.Length);
+		foreach (Component c in found) {
+			Vector3 p = s_Camera == null ? Vector3.zero : s_Camera.WorldToScreenPoint(c.transform.position);
+			Console.WriteLine(c.name + " " + p.x.ToString("0") + " " + p.y.ToString("0") + " rot " + c.transform.eulerAngles.z.ToString("0"));
+		}
+	}
+
+	// the Unity editor's part for StageSetEditor: load the stage into it, read it back, then its Start plays it
+	static void Edit(int id)
+	{
+		StageSetEditor editor = Add<StageSetEditor>();
+		editor.stageID = id;
+		editor.cam = s_Camera;
+		editor.SetStageSetData(JsonUtility.FromJson<StageSetData>(Resources.Load<TextAsset>("Stage/stage_" + id.ToString("0000")).text));
+		foreach (StageSetObjectData o in editor.GetStageSetData().setObj) {
+			Console.WriteLine(o.resPath + " " + N(o.pos.x) + " " + N(o.pos.y));
+		}
+		Console.WriteLine("camera: " + N(s_Camera.orthographicSize));
+		// the loaded objects are the editor's view, not played: only its Start runs
+		editor.Clear();
+		Step(1);
 	}
 
 	static string Path(Transform t)
@@ -157,7 +192,7 @@ public static class Program
 			Add<BootMain>();
 			return;
 		}
-		Camera cam = Root(scene, "Camera").GetComponent<Camera>();
+		Camera cam = s_Camera = Root(scene, "Camera").GetComponent<Camera>();
 		Canvas canvas = Root(scene, "Canvas").GetComponent<Canvas>();
 		EventSystem events = Root(scene, "EventSystem").GetComponent<EventSystem>();
 		GameObject main = Root(scene, "Main");

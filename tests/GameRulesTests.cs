@@ -160,35 +160,7 @@ public class GameRulesTests : IClassFixture<BootFixture>
 		Assert.True(StoryManager.HasStory(2, 1));
 		Assert.True(StoryManager.HasStory(3, 0));
 		Assert.False(StoryManager.HasStory(4, 1));
-		Assert.Equal("story_001_2_in", StoryManager.GetAnimaStateName(StoryID.STORY_001, 2));
-		Assert.Equal("story_out", StoryManager.GetAnimaStateName(StoryID.STORY_001, 3));
-	}
-
-	[Fact]
-	public void StageSetEditorSetsGetsAndStartsItsStage()
-	{
-		var editor = new GameObject("StageSetEditor").AddComponent<StageSetEditor>();
-		editor.cam = new GameObject("Camera").AddComponent<Camera>();
-		editor.stageID = 2;
-		StageSetData data = JsonUtility.FromJson<StageSetData>(Resources.Load<TextAsset>("Stage/stage_0002").text);
-
-		editor.SetStageSetData(data);
-		Assert.True(editor.cam.orthographicSize > 2);
-
-		// the bumper line's own bumpers are set objects too
-		StageSetData back = editor.GetStageSetData();
-		Assert.True(back.setObj.Length >= data.setObj.Length);
-		foreach (StageSetObjectData obj in data.setObj) {
-			Assert.Contains(back.setObj, o => o.resPath == obj.resPath && o.category == obj.category
-				&& o.prmInt01 == obj.prmInt01 && o.prmFlt01 == obj.prmFlt01 && o.prmVec01.Equals(obj.prmVec01));
-		}
-
-		EngineLoop.Step();
-		Assert.Equal(2, StageMain.stageID);
-		Assert.Equal(GameSceneManager.GameSceneType.Stage, GameSceneManager.GetCurrSceneType());
-		editor.Clear();
-		Object.Destroy(editor.gameObject);
-		Object.Destroy(editor.cam.gameObject);
-		EngineLoop.Step();
+		Assert.Equal("story_001_3_in", StoryManager.GetAnimaStateName(StoryID.STORY_001, 3));
+		Assert.Equal("story_out", StoryManager.GetAnimaStateName(StoryID.STORY_001, 4));
 	}
 }

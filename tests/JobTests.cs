@@ -6,7 +6,9 @@ using Xunit;
 public class JobTests
 {
 	const string Tap = "tap 270 480\n";
-	const string Story = Tap + "wait 1.5\n" + Tap + "wait 1.5\n" + Tap + "wait 3\n";
+	// each of the story's three lines takes a tap
+	const string Story2 = Tap + "wait 1.5\n" + Tap + "wait 1.5\n";
+	const string Story = Story2 + Tap + "wait 3\n";
 	const string ToStageSelect = "wait 2\nclick start\nwait 3\n";
 	const string ToStage1 = ToStageSelect + "click area001\nwait 2\nclick 1\nwait 1\nclick start\nwait 3\n";
 	// story and tutorial taps, then the intro camera; the ball falls to the goal by itself
@@ -76,23 +78,32 @@ public class JobTests
 		for (int i = 0; i < 4; i++) {
 			commands += Retry + Slow1;
 		}
-		commands += Retry + "find CommonConfirmAdsWindow\nclick cancel\nfind CommonConfirmAdsWindow\n"
-			+ Retry + "click ok_btn\nwait 0.5\nclick ok\nfind CommonConfirmAdsWindow\n" + Retry + "show\n";
+		// at no heart the window shows its own text; over the stage detail, cancel closes the window on top
+		commands += Retry + "show\nfind CommonConfirmAdsWindow\nclick cancel\nfind CommonConfirmAdsWindow\n"
+			+ "click return\nwait 4\nclick 1\nwait 1\nclick start\nwait 0.5\nclick cancel\nfind CommonConfirmAdsWindow\nshow\n"
+			+ "click start\nwait 0.5\nclick ok_btn\nwait 0.5\nclick ok\nfind CommonConfirmAdsWindow\nclick start\nwait 3\nshow\n";
 		string output = HostRun.Run(commands);
-		Assert.Contains("CommonConfirmAdsWindow: 1\nCommonConfirmAdsWindow: 0\nCommonConfirmAdsWindow: 0\n", output);
-		// with the hearts back, the retry starts the stage again
-		Assert.Contains("story_001(Clone)/touch", Shows(output).Last());
+		string[] shows = Shows(output);
+		Assert.Contains("ui_confirm_ads(Clone)/window/text/text001 = ハートが足りません\n", shows[0]);
+		Assert.Contains("ui_confirm_ads(Clone)/window/text/text002 = 動画を見てハートを全回復しますか？\n", shows[0]);
+		Assert.Equal(new[] { "CommonConfirmAdsWindow: 1", "CommonConfirmAdsWindow: 0", "CommonConfirmAdsWindow: 0", "CommonConfirmAdsWindow: 0" },
+			output.Split('\n').Where(l => l.StartsWith("CommonConfirmAdsWindow: ")));
+		Assert.Contains("button: start\nbutton: cancel\n", shows[1]);
+		// the ad is shown as on the phone, and its end gives the hearts back: the start goes to the stage
+		Assert.Contains("ad: showing\n", output);
+		Assert.Contains("story_001(Clone)/touch", shows.Last());
 	}
 
 	[Fact]
 	public void TitlePlaysJingleThenBgmMakesWavesAndBallsTiltsAndBackQuits()
 	{
 		string[] output = HostRun.Run("wait 0.5\nshow\nwait 1.5\nshow\ntap 270 300\nfind PlayerWave\n"
-			+ "hold 5.1\nfind PlayerObject\ntilt 1 0\nwait 0.2\nshow\nback\n").Split("PlayerWave");
-		Assert.Contains("sound: bgm_title_jingle\n", output[0]);
-		Assert.Contains("sound: bgm_title\n", Shows(output[0])[1]);
-		Assert.StartsWith(": 1\nPlayerObject: 21\n", output[1]);
-		Assert.Contains("gravity: 9.81 0\nquit\n", output[1]);
+			+ "hold 5.1\nfind PlayerObject\ntilt 1 0\nwait 0.2\nshow\nback\nshow\n").Split("PlayerWave: ");
+		Assert.Contains("sound: bgm_title_jingle 1\n", output[0]);
+		Assert.Contains("sound: bgm_title 1\n", Shows(output[0])[1]);
+		Assert.StartsWith("1\nPlayerWave(Clone) 270 300 rot 0\nPlayerObject: 21\n", output[1]);
+		// the game quits and the program ends with it
+		Assert.EndsWith("gravity: 9.81 0\nquit\n", output[1]);
 	}
 
 	[Fact]
@@ -101,15 +112,18 @@ public class JobTests
 		string data = HostRun.NewDataDir();
 		// back to the title after a clear: the achievement was reported at the result
 		string output = HostRun.Run(Clear1 + "click return\nwait 5\nclick back\nwait 5\nclick back\nwait 2\nfind Animator\nclick option\nwait 1\nfind Animator\ntap 100 100\nwait 1.5\nfind Animator\n"
-			+ "find Image\nclick bgm\nfind Image\nclick leaderboard\nwait 0.5\nclick achievement\nwait 0.5\nclick start\nwait 3\n", data);
+			+ "find Image\nclick bgm\nfind Image\nshow\nclick leaderboard\nwait 0.5\nclick achievement\nwait 0.5\nclick start\nwait 3\n", data);
 		string[] animators = output.Split('\n').Where(l => l.StartsWith("Animator: ")).ToArray();
 		Assert.True(string.Compare(animators[1], animators[0]) > 0 && string.Compare(animators[2], animators[1]) < 0, string.Join(",", animators));
-		Assert.Contains("Image: 1\nImage: 2\n", output);
+		Assert.Equal(new[] { "Image: 1", "Image: 2" }, output.Split('\n').Where(l => l.StartsWith("Image: ")));
+		Assert.Contains("sound: bgm_title 0\n", output);
 		Assert.Contains("leaderboard: leaderboard_total_coin = 1\n", output);
 		Assert.Contains("achievement: achievement_area_complete_1 = 50\n", output);
 		Assert.EndsWith("scene: StageSelect\n", output);
 		// the BGM switch stays off at the next start
-		Assert.Contains("Image: 2\n", HostRun.Run("wait 1\nfind Image\n", data));
+		string next = HostRun.Run("wait 1\nfind Image\nshow\n", data);
+		Assert.Contains("Image: 2\n", next);
+		Assert.Contains("sound: bgm_title_jingle 0\n", next);
 	}
 
 	[Fact]
@@ -118,7 +132,7 @@ public class JobTests
 		string output = HostRun.Run(ToStage1 + Story + Tap + "wait 12\nclick return\nwait 2\nshow\nwait 2\nshow\n"
 			+ "click 1\nwait 1\nshow\nclick cancel\nwait 1\nclick back\nwait 4\nshow\nclick area002\nwait 2\nshow\nback\nwait 1\nback\nwait 3\n");
 		string[] shows = Shows(output);
-		Assert.Contains("sound: se_stage_new_open\n", shows[0]);
+		Assert.Contains("sound: se_stage_new_open 1\n", shows[0]);
 		Assert.Contains("stage/base002/clearmark/001 = ★\n", shows[1]);
 		Assert.Contains("stage/base002/clearmark/002 = ★\n", shows[1]);
 		Assert.Contains("button: stage\nbutton: stage\n", shows[1]);
@@ -134,18 +148,25 @@ public class JobTests
 	[Fact]
 	public void StagePlaysIntroTimerWavesPauseResumeRetryAndReturn()
 	{
-		string output = HostRun.Run(ToStage1 + Story + Tap + "wait 1\nshow\nwait 5\nfind GimmickBumper\ntap 270 700\nfind PlayerWave\n"
-			+ "back\nshow\nwait 1\nshow\nclick resume\nwait 0.2\nshow\nclick pause\nclick retry\nwait 3\n"
+		string output = HostRun.Run(ToStage1 + Story + Tap + "wait 1\nshow\nwait 5\nfind GimmickBumper\nfind PlayerObject\nfind PlayerStringEffect\n"
+			+ "tap 270 700\nfind PlayerWave\n"
+			+ "back\nshow\nwait 1\nshow\nclick resume\nwait 0.2\nshow\nhome\nshow\nclick resume\nclick pause\nclick retry\nwait 3\n"
 			+ Story + Tap + "wait 6\nclick pause\nclick return\nwait 3\n");
 		string[] shows = Shows(output);
 		Assert.Contains("ui_gamestart(Clone)/window/stagename/number = STAGE 1\n", shows[0]);
 		Assert.Contains("ui_game(Clone)/time/text = 00:00.00\n", shows[0]);
-		Assert.Contains("GimmickBumper: 1\nPlayerWave: 1\n", output);
+		Assert.Contains("GimmickBumper: 1\n", output);
+		// the camera follows the ball; the string's pieces trail it
+		Assert.Contains("PlayerObject: 1\nPlayer(Clone) 270 480 rot 0\nPlayerStringEffect: 3\nstring001 270 476 rot 180\n", output);
+		Assert.Contains("PlayerWave: 1\nPlayerWave(Clone) 270 700 rot 0\n", output);
 		Assert.Contains("pause_detail/window/stagename/number = STAGE 1\n", shows[1]);
 		string paused = shows[1].Split('\n').First(l => l.Contains("time/text"));
 		Assert.Contains(paused, shows[2]);
 		Assert.Contains("button: resume\n", shows[2]);
 		Assert.DoesNotContain(paused, shows[3]);
+		Assert.DoesNotContain("ui_gamestart", shows[3]);
+		// the home button pauses the stage
+		Assert.Contains("button: resume\n", shows[4]);
 		Assert.EndsWith("scene: Stage\nscene: StageSelect\n", output);
 	}
 
@@ -161,7 +182,7 @@ public class JobTests
 		// stage 3: a tap above the ball sends a wave to the switch, which wakes the launcher
 		string output = HostRun.Run(Clear1 + "click next\nwait 6\n" + finds + "wait 3.3\ntap 400 450\n" + watch + "click return\nwait 3\n" + Story
 			+ "wait 4\nclick back\nwait 5\nclick area002\nwait 2\nclick 3\nwait 1\nclick start\nwait 3\n" + Story
-			+ finds + "wait 2.4\ntap 270 640\n" + watch + "click next\nwait 6\n" + finds + watch);
+			+ finds + "wait 3.9\ntap 270 640\n" + watch + "click next\nwait 6\n" + finds + watch);
 		foreach (string name in finds.Split('\n').Where(l => l.Length > 0).Select(l => l.Substring(5))) {
 			Assert.Matches(name + ": [1-9]", output);
 		}
@@ -173,7 +194,7 @@ public class JobTests
 		};
 		for (int i = 0; i < 3; i++) {
 			foreach (string sound in sounds[i]) {
-				Assert.Contains("sound: " + sound + "\n", stages[i + 1]);
+				Assert.Contains("sound: " + sound + " ", stages[i + 1]);
 			}
 			Assert.Contains("ui_result(Clone)/stagename/number = STAGE " + (i + 2) + "\n", stages[i + 1]);
 		}
@@ -184,7 +205,7 @@ public class JobTests
 	public void ResultSavesTheBestTimeAndShowsTheFourMarkStates()
 	{
 		string output = HostRun.Run(ToStage1 + Slow1 + "show\n" + Retry + Slow1 + "show\n" + Retry + Story + Tap + "wait 12\nshow\n"
-			+ Retry + Story + Tap + "wait 12\nshow\nclick next\nwait 3\nshow\n");
+			+ Retry + Story + Tap + "wait 12\nshow\nclick next\nwait 2\nshow\n");
 		string[] shows = Shows(output);
 		// first clear over the target; over it again; under it for the first time; under it again
 		Assert.DoesNotContain("besttime/mark/002", shows[0]);
@@ -201,17 +222,21 @@ public class JobTests
 	[Fact]
 	public void StoriesOpenAndCloseTheArea()
 	{
-		string output = HostRun.Run(ToStage1 + "show\n" + Story + Tap + "wait 12\nclick next\nwait 16\nclick return\nwait 1\nshow\n"
+		string output = HostRun.Run(ToStage1 + "show\n" + Story2 + "show\n" + Tap + "wait 3\n" + Tap + "wait 12\nclick next\nwait 16\nclick return\nwait 1\nshow\n"
 			+ Story + "wait 3\nshow\n");
 		string[] shows = Shows(output);
 		Assert.Contains("story_001(Clone)/serif/001 = Where am I?\n", shows[0]);
-		Assert.Contains("sound: bgm_game_story\n", shows[0]);
-		Assert.Contains("story_002(Clone)/serif/001 = Found the first egg!\n", shows[1]);
+		Assert.Contains("sound: bgm_game_story 1\n", shows[0]);
+		// two taps in, the story still waits for its third line
+		Assert.Contains("story_001(Clone)/serif/003", shows[1]);
+		Assert.Contains("sound: bgm_game_story 1\n", shows[1]);
+		Assert.Contains("story_002(Clone)/serif/001 = Found the first egg!\n", shows[2]);
+		Assert.Contains("sound: bgm_game_story 1\n", shows[2]);
 		// back on the stage select, the area is complete: its medal shows
-		Assert.StartsWith("StageSelect\n", shows[2]);
-		Assert.Contains("ui_footer(Clone)/clearnumber/text001 = 4/4\n", shows[2]);
-		Assert.Contains("null/medal(Clone)/area001 = MEDAL 1\n", shows[2]);
-		Assert.DoesNotContain("MEDAL 2", shows[2]);
+		Assert.StartsWith("StageSelect\n", shows[3]);
+		Assert.Contains("ui_footer(Clone)/clearnumber/text001 = 4/4\n", shows[3]);
+		Assert.Contains("null/medal(Clone)/area001 = MEDAL 1\n", shows[3]);
+		Assert.DoesNotContain("MEDAL 2", shows[3]);
 	}
 
 	[Fact]
@@ -233,14 +258,23 @@ public class JobTests
 	}
 
 	[Fact]
+	public void StageSetEditorLoadsReadsBackAndPlaysItsStage()
+	{
+		string output = HostRun.Run("wait 1\nedit 2\nwait 6\nfind GimmickBlackhole\n");
+		Assert.Contains("\nObject/Gimmick/GimmickBlackhole 0 15\nObject/Gimmick/GimmickWind 0 10\n", output);
+		Assert.Contains("\ncamera: 16\nscene: Stage\n", output);
+		Assert.Contains("GimmickBlackhole: 1\n", output);
+	}
+
+	[Fact]
 	public void SoundFollowsTheScenesAndActions()
 	{
 		string[] shows = Shows(HostRun.Run(ToStageSelect + "show\nclick area001\nwait 2\nclick 1\nwait 1\nclick start\nwait 3\nshow\n"
 			+ Story + Tap + "wait 0.1\nshow\nwait 6\nshow\nwait 6\nshow\n"));
-		Assert.Contains("sound: bgm_stage_select\n", shows[0]);
-		Assert.Contains("sound: bgm_game_story\n", shows[1]);
-		Assert.Contains("sound: se_stage_intro\n", shows[2]);
-		Assert.Contains("sound: bgm_game001\n", shows[3]);
-		Assert.Contains("sound: bgm_result\n", shows[4]);
+		Assert.Contains("sound: bgm_stage_select 1\n", shows[0]);
+		Assert.Contains("sound: bgm_game_story 1\n", shows[1]);
+		Assert.Contains("sound: se_stage_intro 1\n", shows[2]);
+		Assert.Contains("sound: bgm_game001 1\n", shows[3]);
+		Assert.Contains("sound: bgm_result 1\n", shows[4]);
 	}
 }

@@ -53,6 +53,13 @@ namespace UnityEngine
 				if (d.time <= Time.time) { s_DestroyQueue.Remove(d); DestroyNow(d.obj); }
 		}
 
+		/// <summary>Stand-in: the device's home button (true) and the return to the app (false): OnApplicationPause to every active script.</summary>
+		public static void ApplicationPause(bool pause)
+		{
+			foreach (var mb in Behaviours())
+				if (mb.m_Awoken && !mb.m_Destroyed && mb.isActiveAndEnabled) Call(mb, "OnApplicationPause", pause);
+		}
+
 		static List<MonoBehaviour> Behaviours()
 		{
 			var l = new List<MonoBehaviour>();

@@ -444,6 +444,7 @@ public class StageMain : Singleton<StageMain>
 		m_StoryReqFlag = false;
 
 		// 音楽開始
+		SoundManager.StopBGM(0.0f);
 		SoundManager.PlayBGM("BGM_GAME_STORY",true);
 
 		// ストーリー取得
@@ -674,7 +675,7 @@ public class StageMain : Singleton<StageMain>
 		
 		if (m_UIGameStart != null)
 		{
-			Destroy(m_UIGameStart);
+			Destroy(m_UIGameStart.gameObject);
 		}
 	}
 	
