@@ -126,7 +126,7 @@ public static class Program
 		foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying)) {
 			Console.WriteLine("sound: " + a.clip.name + " " + N(a.volume));
 		}
-		Console.WriteLine("gravity: " + Physics2D.gravity.x.ToString("0.##") + " " + Physics2D.gravity.y.ToString("0.##"));
+		Console.WriteLine("gravity: " + N(Physics2D.gravity.x) + " " + N(Physics2D.gravity.y));
 	}
 
 	static string N(float f) { return f.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
