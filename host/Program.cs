@@ -32,7 +32,10 @@ public static class Program
 		while ((line = Console.ReadLine()) != null) {
 			int hash = line.IndexOf('#');
 			string[] w = (hash >= 0 ? line.Substring(0, hash) : line).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length > 0) { Run(w); }
+			if (w.Length > 0) {
+				try { Run(w); }
+				catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("bad command: " + line.Trim()); }
+			}
 		}
 		return 0;
 	}

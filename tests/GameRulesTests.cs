@@ -162,5 +162,62 @@ public class GameRulesTests : IClassFixture<BootFixture>
 		Assert.False(StoryManager.HasStory(4, 1));
 		Assert.Equal("story_001_3_in", StoryManager.GetAnimaStateName(StoryID.STORY_001, 3));
 		Assert.Equal("story_out", StoryManager.GetAnimaStateName(StoryID.STORY_001, 4));
+		// by area and timing: the second area opens with the third story
+		Assert.Equal(4, StoryManager.GetMaxAnimNum(2, 0));
+		Assert.Equal("story_003_3_in", StoryManager.GetAnimaStateName(2, 0, 3));
+	}
+
+	[Fact]
+	public void ABgmAskedForOverAnotherFadesOverToIt()
+	{
+		SoundManager.PlayBGM("BGM_TITLE");
+		SoundManager.PlayBGM("BGM_RESULT");
+		for (int i = 0; i < 30; i++) { EngineLoop.Step(); }
+		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "bgm_result");
+		SoundManager.StopBGM(0.0f);
+	}
+
+	[Fact]
+	public void TheStageListOfANewAreaPutsItsNyankoOnTheTargetedStage()
+	{
+		Canvas canvas = Object.Instantiate(Resources.Load<GameObject>("Scene/StageSelect/Canvas")).GetComponent<Canvas>();
+		StageSelectMainList list = Object.Instantiate(Resources.Load<GameObject>("UI/StageSelect/StageSelectList")).GetComponent<StageSelectMainList>();
+		list.Create(canvas, 1, 1, (id, idx) => { });
+		list.SetTargetIdx(0);
+		list.Create(canvas, 3, 2, (id, idx) => { });
+		list.SetTargetIdx(-1);
+		list.SetTargetIdx(0);
+		Transform button = list.transform.GetChild(1).GetComponentInChildren<UnityEngine.UI.ScrollRect>().content.GetChild(0);
+		Transform nyanko = button.Find("NyankoParent/nyanko(Clone)");
+		Assert.True(nyanko != null && nyanko.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void ASwitchThatShrankAwayShowsAgainAtTheReset()
+	{
+		if (Singleton<StageFlagManager>.GetInstance() == null) { new GameObject("StageFlagManager").AddComponent<StageFlagManager>(); }
+		GimmickSwitch gimmick = Object.Instantiate(Resources.Load<GameObject>("Object/Gimmick/GimmickSwitch")).GetComponent<GimmickSwitch>();
+		Object.Instantiate(Resources.Load<GameObject>("Object/Player/PlayerWave"));
+		EngineLoop.Step();
+		gimmick.OnUpdate();
+		for (int i = 0; i < 150; i++) { gimmick.OnFixedUpdate(); }
+		Transform view = gimmick.transform.Find("anchor").GetChild(0);
+		Assert.True(view.localScale.x < 0.01f);
+
+		gimmick.Reset();
+		gimmick.OnFixedUpdate();
+		Assert.Equal(Vector3.one, view.localScale);
+		Object.DestroyImmediate(gimmick.gameObject);
+	}
+
+	[Fact]
+	public void GravityGoesBackDownWhenItsGimmickEndsAfterChangingWasTurnedOff()
+	{
+		GimmickChangeGravity gravity = new GameObject("GimmickChangeGravity").AddComponent<GimmickChangeGravity>();
+		gravity.SetEnableChangeGravity(true);
+		gravity.ChangeGravity(GimmickChangeGravity.eGravityDirection.Left);
+		gravity.SetEnableChangeGravity(false);
+		Object.DestroyImmediate(gravity.gameObject);
+		Assert.Equal(new Vector2(0f, -9.81f), Physics2D.gravity);
 	}
 }

@@ -23,6 +23,7 @@ public class MapNeedle : MonoBehaviour {
         PlayerObject playerObj = coll.gameObject.GetComponent<PlayerObject>();
 
         if (playerObj == null) return;
+        if (playerObj.isInvisible || playerObj.IsRespawn()) return;
 
 
         // 線分(矢印で指している部分)の始点

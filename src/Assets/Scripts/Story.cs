@@ -136,10 +136,7 @@ public class StoryManager : Singleton<StoryManager>
             var mast = storyMastList[i];
 
             var pref = m_StoryInfoBuf[mast.storyID].prefab;
-            if (pref != null)
-            {
-                m_StoryPrefList.Add(pref);
-            }
+            m_StoryPrefList.Add(pref);
 
             m_StoryMastList.Add(mast);
         }
@@ -214,7 +211,7 @@ public class StoryManager : Singleton<StoryManager>
     }
     public static int GetMaxAnimNum(int area_id, int timing)
     {
-        if (!HasStory(area_id, timing)) { return -1; }
+        if (GetStoryMast(area_id, timing) == null) { return -1; }
 
         var storyMast = GetStoryMast(area_id, timing);
 
@@ -230,7 +227,7 @@ public class StoryManager : Singleton<StoryManager>
 
     public static string GetAnimaStateName(int area_id, int timing, int anim_count)
     {
-        if (!HasStory(area_id, timing)) { return string.Empty; }
+        if (GetStoryMast(area_id, timing) == null) { return string.Empty; }
 
         var storyPref = GetStoryPrefabFromAreaID(area_id, timing);
 

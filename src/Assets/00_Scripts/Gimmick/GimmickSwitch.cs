@@ -112,6 +112,7 @@ public class GimmickSwitch : GimmickBase {
 				m_AnimState = 0;
 
 				Debug.LogFormat("FlagID : {0} を {1} にします", m_SetFlagID, m_SetFlag ? "true" : "false");
+				break;
 			}
 		}
 	}
@@ -144,6 +145,10 @@ public class GimmickSwitch : GimmickBase {
 	public override void Reset () {
 		StopAllCoroutines();
 		m_View.SetActive(true);
+		m_AnimState = -1;
+		m_ViewScale = 1.0f;
+		m_ViewScaleVel = 0.0f;
+		m_View.transform.localScale = new Vector3(m_ViewScale, m_ViewScale, 1.0f);
 
 		m_AnchorBody.position = transform.position;
 		m_AnchorBody.rotation = 0.0f;

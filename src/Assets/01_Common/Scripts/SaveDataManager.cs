@@ -30,21 +30,24 @@ public class SaveDataManager : Singleton<SaveDataManager>
         if (!File.Exists(savePath))
         {
             // Android NookでUnityのバグ？バージョンアップで保存場所がかわり、セーブデータが飛ぶ。
-            using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            if (Application.platform == RuntimePlatform.Android)
             {
-                using (AndroidJavaObject ojc_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+                using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
                 {
-                    using (AndroidJavaObject context = ojc_Activity.Call<AndroidJavaObject>("getFilesDir"))
+                    using (AndroidJavaObject ojc_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                     {
-                        string path = context.Call<string>("getCanonicalPath") + "/save.dat";
-                        if (File.Exists(path))
+                        using (AndroidJavaObject context = ojc_Activity.Call<AndroidJavaObject>("getFilesDir"))
                         {
-                            // 古い方のフォルダにファイルがあれば、
-                            // 新しい方にコピー.
-                            string tmp = savePath;
-                            savePath = path;
-                            Load();      // セーブデータの読み出し
-                            savePath = tmp;
+                            string path = context.Call<string>("getCanonicalPath") + "/save.dat";
+                            if (File.Exists(path))
+                            {
+                                // 古い方のフォルダにファイルがあれば、
+                                // 新しい方にコピー.
+                                string tmp = savePath;
+                                savePath = path;
+                                Load();      // セーブデータの読み出し
+                                savePath = tmp;
+                            }
                         }
                     }
                 }
@@ -105,9 +108,9 @@ public class SaveDataManager : Singleton<SaveDataManager>
        out byte[] data, out byte[] salt, out byte[] iv, string json
     )
     {
-        AesManaged aes = CreateAesManaged();
+        using AesManaged aes = CreateAesManaged();
 
-        Rfc2898DeriveBytes deriveBytes = new Rfc2898DeriveBytes(key, 16, 1000);
+        using Rfc2898DeriveBytes deriveBytes = new Rfc2898DeriveBytes(key, 16, 1000);
         aes.Key = deriveBytes.GetBytes(16);
         aes.GenerateIV();
         iv = aes.IV;
@@ -115,9 +118,10 @@ public class SaveDataManager : Singleton<SaveDataManager>
 
         byte[] jsonBytes = Encoding.UTF8.GetBytes(json);
 
+        using ICryptoTransform encryptor = aes.CreateEncryptor();
         using (var encrypted = new MemoryStream())
         {
-            using (var cs = new CryptoStream(encrypted, aes.CreateEncryptor(), CryptoStreamMode.Write))
+            using (var cs = new CryptoStream(encrypted, encryptor, CryptoStreamMode.Write))
             {
                 cs.Write(jsonBytes, 0, jsonBytes.Length);
                 cs.FlushFinalBlock();
@@ -132,16 +136,17 @@ public class SaveDataManager : Singleton<SaveDataManager>
             byte[] data, byte[] salt, byte[] iv, out string json
         )
     {
-        AesManaged aes = CreateAesManaged();
+        using AesManaged aes = CreateAesManaged();
 
-        Rfc2898DeriveBytes deriveBytes = new Rfc2898DeriveBytes(key, salt, 1000);
+        using Rfc2898DeriveBytes deriveBytes = new Rfc2898DeriveBytes(key, salt, 1000);
         aes.Key = deriveBytes.GetBytes(16);
         aes.IV = iv;
 
 
+        using ICryptoTransform decryptor = aes.CreateDecryptor();
         using (MemoryStream stream = new MemoryStream(data))
         {
-            using (CryptoStream cs = new CryptoStream(stream, aes.CreateDecryptor(), CryptoStreamMode.Read))
+            using (CryptoStream cs = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
             {
                 byte[] jsonBytes = new byte[data.Length];
                 cs.ReadAtLeast(jsonBytes, jsonBytes.Length, false);

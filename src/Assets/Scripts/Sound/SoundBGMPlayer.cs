@@ -85,6 +85,7 @@ public class SoundBGMPlayer : MonoBehaviour
 		m_AudioSource.volume = this.volume;
 		m_AudioSource.loop = this.loop;
 		m_AudioSource.Play();
+		m_NextClip = null;
 
 		return true;
 	}

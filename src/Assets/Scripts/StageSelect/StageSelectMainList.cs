@@ -129,6 +129,7 @@ public class StageSelectMainList : MonoBehaviour
 		m_UINyanko = Util.Instantiate(this.prefUINyanko, transform);
 		m_UINyanko.transform.SetParent(m_UINyankoParent.transform);
 		m_UINyanko.SetActive(false);
+		m_PrevNyankoIdx = -1;
 	}
 
 	public void UpdateScrollRect(Canvas canvas, float spacing, bool isInput = true)

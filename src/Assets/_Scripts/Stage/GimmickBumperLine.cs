@@ -58,13 +58,13 @@ public class GimmickBumperLine : MonoBehaviour
 
         if (Mathf.Abs(p.x) > Mathf.Abs(p.y))
         {
-            num = Mathf.Abs(Mathf.FloorToInt(p.x));
+            num = Mathf.FloorToInt(Mathf.Abs(p.x));
             dx = Mathf.Sign(p.x);
             dy = p.y / num;
         }
         else
         {
-            num = Mathf.Abs(Mathf.FloorToInt(p.y));
+            num = Mathf.FloorToInt(Mathf.Abs(p.y));
             dx = p.x / num;
             dy = Mathf.Sign(p.y);
         }

@@ -444,7 +444,6 @@ public class StageMain : Singleton<StageMain>
 		m_StoryReqFlag = false;
 
 		// 音楽開始
-		SoundManager.StopBGM(0.0f);
 		SoundManager.PlayBGM("BGM_GAME_STORY",true);
 
 		// ストーリー取得
@@ -573,8 +572,11 @@ public class StageMain : Singleton<StageMain>
 			}
 
 			m_UIGameStart = Util.Instantiate(prefUIGameStart, canvas.transform).GetComponent<UISetupObject>();
-			m_UIGameStart.Find("window/cleartime/text").GetComponent<Text>().
-				text = GetTimerText(_mast.targetSec);
+			if (_mast != null)
+			{
+				m_UIGameStart.Find("window/cleartime/text").GetComponent<Text>().
+					text = GetTimerText(_mast.targetSec);
+			}
 			m_UIGameStart.Find("window/stagename/number").GetComponent<Text>().
 				text = string.Format(TextManager.GetText(TextTag.COMMON_STAGE_NAME), stageID);
 
@@ -1043,10 +1045,10 @@ public class StageMain : Singleton<StageMain>
 		}
 	
 		// 目標タイムを達成したか
-		if(_saveSec <= _mast.targetSec) {
+		if(_mast != null && _saveSec <= _mast.targetSec) {
 			// 既に目標タイム達成済み
 			_state = ClearState.AlreadyAchievedTargetTime;
-		}else if(_sec <= _mast.targetSec) {
+		}else if(_mast != null && _sec <= _mast.targetSec) {
 			// 今回のリザルトで目標達成
 			_state = ClearState.AchieveTargetTimeFirstTime;
 		}else if(_saveSec < 3599f){

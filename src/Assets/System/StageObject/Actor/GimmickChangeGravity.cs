@@ -90,6 +90,7 @@ public class GimmickChangeGravity : Singleton<GimmickChangeGravity>
 		base.OnDestroy ();
 
 		// Gravity戻しとく
+		m_EnableChangeGravity = true;
 		ChangeGravity(GimmickChangeGravity.DEFAULT_DIRECTION);
 	}
 
