@@ -59,7 +59,7 @@ public class MapNeedle : MonoBehaviour {
             SoundManager.PlaySE("SE_PLAYER_DAMAGE");
 
             playerObj.ChangeFace(PlayerObject.FaceID.Cry, 2.0f);
-            playerObj.Respawn(2.0f);
+            playerObj.Respawn(PlayerObject.RESPAWN_DELAY_TIME);
         }
 
     }

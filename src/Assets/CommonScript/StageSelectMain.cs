@@ -317,7 +317,7 @@ public class StageSelectMain : MonoBehaviour {
         if (m_Timer.Update()) {
           m_SubMode = 2;
           GameFade.SetFadeColor(Color.white);
-	        GameFade.Out(0.25f);
+	        GameFade.Out(GameFade.DEFAULT_FADE_SEC);
         }
       } else if (m_SubMode==2) {
         if (GameFade.IsEnd()) {
@@ -341,7 +341,7 @@ public class StageSelectMain : MonoBehaviour {
         }
       } else if (m_SubMode==3) {
         if (m_Timer.Update()) {
-	        GameFade.In(0.25f);
+	        GameFade.In(GameFade.DEFAULT_FADE_SEC);
           m_SubMode = 4;
         }
       } else if (m_SubMode==4) {

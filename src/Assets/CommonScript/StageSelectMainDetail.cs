@@ -69,7 +69,7 @@ public class StageSelectMainDetail : MonoBehaviour {
 		//プレイヤーのベスト記録を取得
 		m_UIStageDetail.Find("window/besttime/besttime").GetComponent<Text>().text = StageMain.GetTimerText(saveData.GetStageClearSec(stageID), true);
 		//TSランク
-		m_UIStageDetail.Find("window/besttime/clearmark/001").SetActive(saveData.GetStageClearSec(stageID) < 3599);
+		m_UIStageDetail.Find("window/besttime/clearmark/001").SetActive(saveData.GetStageClearSec(stageID) < SaveData.SEC_MAX);
 		//コンプリート
 		m_UIStageDetail.Find("window/besttime/clearmark/002").SetActive(saveData.GetStageClearSec(stageID) <= stageMast.targetSec);
 	}

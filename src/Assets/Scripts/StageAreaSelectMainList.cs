@@ -114,7 +114,7 @@ public class StageAreaSelectMainList : MonoBehaviour
         int createNum    = stageAreaMastContainer.item.Count;
         for(int i = 0; i < createNum; i++)
         {
-            var go         = Util.Instantiate(prefUIButtonList[i], (Transform)m_ScrollRect.content);
+            var go         = Util.Instantiate(prefUIButtonList[i], m_ScrollRect.content);
             var button     = go.GetComponentInChildren<Button>();
             int stageAreaID2 = stageAreaMastContainer.item[i].stageAreaID;
             int tmp = i;

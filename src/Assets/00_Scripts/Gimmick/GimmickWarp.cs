@@ -142,7 +142,7 @@ public class GimmickWarp : GimmickBase {
 
 		if (m_DelayTime > 0.0f) {
 			// 0.1は遅延猶予が大きく成りすぎないようにするため.
-			Vector3 new_pos = Vector3.Lerp((Vector3)m_Player.body.position, transform.position, 0.1f);
+			Vector3 new_pos = Vector3.Lerp(m_Player.body.position, transform.position, 0.1f);
 			m_Player.body.position = new_pos;
 			m_Player.body.velocity = Vector2.zero;
 

@@ -237,7 +237,7 @@ public class PlayerObject : MonoBehaviour {
 					StageMain.AwakeAllGimmick();
 					StageMain.ResetAllGimmick();
 					StageMain.StartScoreTimer();
-					SetInvisibleTime(1.0f, true); // 登場演出.
+					SetInvisibleTime(INVISIBLE_TIME, true); // 登場演出.
 				}
 				SoundManager.PlaySE("SE_PLAYER_RESPAWN");
 				m_IsRespawn = false;
@@ -329,7 +329,7 @@ public class PlayerObject : MonoBehaviour {
 	/// </summary>
 	/// <param name="id">ID.</param>
 	/// <param name="change_time">CT.</param>
-	public void ChangeFace (FaceID id, float change_time = 0.5f) {
+	public void ChangeFace (FaceID id, float change_time = FACE_RETURN_TIME) {
 		if ((id < 0) || (id >= FaceID.Max)) {
 			Debug.LogErrorFormat("ID : {0} is not exist", id);
 			return;
@@ -351,7 +351,7 @@ public class PlayerObject : MonoBehaviour {
 	/// <summary>
 	/// リスポーンさせる.
 	/// </summary>
-	public void Respawn (float sec = 2.0f) {
+	public void Respawn (float sec = RESPAWN_DELAY_TIME) {
 		// 無敵時間中はリスポーンさせない.
 		if (m_InvisibleTime > 0.0f) { return; }
 		// ゴールしていたら処理を行わない.

@@ -133,12 +133,12 @@ public class StageSelectMainHeader : MonoBehaviour
 	{
 		var saveData = SaveDataManager.GetSaveData();
 		var time = saveData.GetStaminaRecoveryTime();
-		if (saveData.GetStamina() >= 5) {  // STAMINA_MAX
+		if (saveData.GetStamina() >= SaveData.STAMINA_MAX) {
 			this.m_StaminaText.gameObject.SetActive(false);
 		} else {
 			this.m_StaminaText.gameObject.SetActive(true);
-			int rMin = (int)Mathf.FloorToInt((float)time.TotalMinutes) % 15;
-			int rSec = (int)(time.Seconds);
+			int rMin = Mathf.FloorToInt((float)time.TotalMinutes) % SaveData.STAMINA_RECOVERY_MINUTE;
+			int rSec = time.Seconds;
 			this.m_StaminaText.text = string.Format(TextManager.GetText(TextTag.STAGE_SELECT_STAMINA_RESUT_TIME_COUNT),
 				rMin, rSec);
 		}

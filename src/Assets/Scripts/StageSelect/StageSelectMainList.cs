@@ -89,7 +89,7 @@ public class StageSelectMainList : MonoBehaviour
 			var isUnlocked = saveData.GetStageClearSec(tmpStageID) >= 0;
 			obj.transform.Find("road").gameObject.SetActive(i > 0 && isUnlocked);
 			button.interactable = isUnlocked;
-			if (isUnlocked && saveData.GetStageClearSec(tmpStageID) == 3599) {  // TIME_MAX
+			if (isUnlocked && saveData.GetStageClearSec(tmpStageID) == SaveData.SEC_MAX) {
 				if (m_IsCreateFirst && m_NewOpenIdx < 0 && saveData.GetStagePlayCount(tmpStageID) <= 0) {
 					saveData.AddStagePlayCount(tmpStageID);
 					m_NewOpenIdx = i;

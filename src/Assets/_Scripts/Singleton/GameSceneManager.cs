@@ -243,11 +243,11 @@ public class GameSceneManager : Singleton<GameSceneManager>
             return false;
         }
 
-        GameFade.Out(0.25f);
+        GameFade.Out(GameFade.DEFAULT_FADE_SEC);
         GetInstance().m_State = State.Out;
 
         // BGMをフェードアウト
-        SoundManager.StopBGM(0.25f);
+        SoundManager.StopBGM(SoundBGMPlayer.FADE_SEC);
 
         return true;
     }

@@ -415,7 +415,7 @@ public class StageMain : Singleton<StageMain>
 		GameFade.SetFadeColor(Color.black);
 
 		// 音楽止める
-		SoundManager.StopBGM(0.25f);
+		SoundManager.StopBGM(SoundBGMPlayer.FADE_SEC);
 		
 		m_StoryController.Dispose();
 	}
@@ -727,7 +727,7 @@ public class StageMain : Singleton<StageMain>
 		
 		m_UIGameButton.interactable = true;
 		
-		m_ScoreTimer.Init(3599f);
+		m_ScoreTimer.Init(SaveData.SEC_MAX);
 
 		//重力を戻す
 		m_Gravity.ChangeGravity(GimmickChangeGravity.eGravityDirection.Down);
@@ -743,13 +743,13 @@ public class StageMain : Singleton<StageMain>
 	
 	void ActExec_MainExec()
 	{
-		if (m_ScoreTimerAddSecT < 1.0f)
+		if (m_ScoreTimerAddSecT < SCORE_TIMER_PENALTY_SEC_LERP)
 		{
 			m_ScoreTimerAddSecT += GameTime.deltaTime;
 			
-			if (m_ScoreTimerAddSecT > 1.0f)
+			if (m_ScoreTimerAddSecT > SCORE_TIMER_PENALTY_SEC_LERP)
 			{
-				m_ScoreTimerAddSecT = 1.0f;
+				m_ScoreTimerAddSecT = SCORE_TIMER_PENALTY_SEC_LERP;
 			}
 			
 			float add = Mathf.Lerp(0, m_ScoreTimerAddSec, m_ScoreTimerAddSecT);
@@ -1014,7 +1014,7 @@ public class StageMain : Singleton<StageMain>
 	public static string GetTimerText(float sec, bool isNoRecordDisp = true)
 	{
 		// 3599秒以上なら記録なし表記
-		if (isNoRecordDisp && sec >= 3599f)
+		if (isNoRecordDisp && sec >= SaveData.SEC_MAX)
 		{
 			string _notiText = TextManager.GetText( TextTag.COMMON_NO_TIME );
 			
@@ -1051,7 +1051,7 @@ public class StageMain : Singleton<StageMain>
 		}else if(_mast != null && _sec <= _mast.targetSec) {
 			// 今回のリザルトで目標達成
 			_state = ClearState.AchieveTargetTimeFirstTime;
-		}else if(_saveSec < 3599f){
+		}else if(_saveSec < SaveData.SEC_MAX){
 			// 目標未達成 記録あり
 			_state = ClearState.NotAchieveTargetTime;
 		} else {
@@ -1084,7 +1084,7 @@ public class StageMain : Singleton<StageMain>
 				int _nextID = _stageList[index].stageID;
 				if (_saveData.GetStageClearSec(_nextID) < 0)
 				{
-					_saveData.SetStageClearSec(_stageList[index].stageID, 3599f);
+					_saveData.SetStageClearSec(_stageList[index].stageID, SaveData.SEC_MAX);
 				}
 			}
 			else

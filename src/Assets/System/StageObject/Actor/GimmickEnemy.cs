@@ -30,7 +30,7 @@ public class GimmickEnemy : GimmickBase
 		SoundManager.PlaySE("SE_PLAYER_DAMAGE");
 		GimmickEffectManager.CreateEffectOneShot(GimmickEffectManager.EffectID.Hit, c.contacts[0].point);
 		player.ChangeFace (PlayerObject.FaceID.Cry, 2);
-		player.Respawn (2.0f);
+		player.Respawn (PlayerObject.RESPAWN_DELAY_TIME);
 	}
 
 	public override void OnStart()

@@ -92,7 +92,7 @@ public class GimmickMidPoint : GimmickBase
         m_Renderer.material.mainTexture = this.tex001;
 
         m_Renderer.transform.localPosition = new Vector3(setData.prmVec01.x, setData.prmVec01.y, 1);
-        m_Renderer.transform.localScale = (Vector3)setData.prmVec02;
+        m_Renderer.transform.localScale = setData.prmVec02;
 	}
 
 	private void OnTrigEnter(Collider2D c)
