@@ -23,7 +23,7 @@ public class MapNeedle : MonoBehaviour {
         PlayerObject playerObj = coll.gameObject.GetComponent<PlayerObject>();
 
         if (playerObj == null) return;
-        if (playerObj.isInvisible || playerObj.IsRespawn()) return;
+        if (playerObj.isInvincible || playerObj.IsRespawn()) return;
 
 
         // 線分(矢印で指している部分)の始点
@@ -36,7 +36,7 @@ public class MapNeedle : MonoBehaviour {
 
    
         // 線分の終点と始点を結んだベクトル
-        Vector2 AB = A - B;
+        Vector2 BA = A - B;
 
         // ボールの中心座標
         Vector2 P = new Vector2(playerObj.transform.position.x,playerObj.transform.position.y);
@@ -45,11 +45,11 @@ public class MapNeedle : MonoBehaviour {
         Vector2 AP = P - A;
     
         // 線分の終点からボール中心へのベクトル
-        Vector2 PA = P - B;
+        Vector2 BP = P - B;
     
     
         // 外分か.
-        float isOut = Vector2.Dot(AP, AB) * Vector2.Dot(PA, AB);
+        float isOut = Vector2.Dot(AP, BA) * Vector2.Dot(BP, BA);
         if (isOut > 0.0f) { return; }
 
         {

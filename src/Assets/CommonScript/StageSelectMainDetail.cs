@@ -11,7 +11,7 @@ public class StageSelectMainDetail : MonoBehaviour {
 	GameObject m_Root;
 	Camera m_Camera;
 	bool m_IsOpen;
-	int m_IsCamRenderCnt;
+	int m_CamRenderCnt;
 
 
 
@@ -51,7 +51,7 @@ public class StageSelectMainDetail : MonoBehaviour {
 
 		//　他のものは写らないよう、画面外へ移動
 		m_Camera.gameObject.SetActive(true);
-		m_IsCamRenderCnt = 0;
+		m_CamRenderCnt = 0;
 		var offset = new Vector3(1000.0f, 0.0f, 0.0f);
 		m_Camera.transform.position = m_Camera.transform.position + offset;
 		m_Root.transform.position = m_Root.transform.position + offset;
@@ -80,11 +80,11 @@ public class StageSelectMainDetail : MonoBehaviour {
 	}
 
   private void LateUpdate() {
-    if (m_IsCamRenderCnt>=1) {
+    if (m_CamRenderCnt>=1) {
 		m_Camera.gameObject.SetActive(false);
 		Destroy(m_Root);
     }
-    m_IsCamRenderCnt++;
+    m_CamRenderCnt++;
 
     if (m_IsOpen) {
       return;

@@ -14,8 +14,8 @@ public class StageAreaSelectMainList : MonoBehaviour
     private ScrollRect m_ScrollRect;
     private List<GameObject> m_ButtonList;
     private List<GameObject> m_ButtonLockList;
-    private List<int> m_IsNewAreaList;
-    private List<int> m_IsNewAreaIDList;
+    private List<int> m_NewAreaIdxList;
+    private List<int> m_NewAreaIDList;
     private int m_PrevIdx;
     private int m_TargetIdx = -1;
     private int m_NewOpenAreaIdx = -1;
@@ -39,25 +39,25 @@ public class StageAreaSelectMainList : MonoBehaviour
 
     public bool IsNewOpenAreaIdx()
     {
-        return m_IsNewAreaList.Count > 0;
+        return m_NewAreaIdxList.Count > 0;
     }
 
     public int BeginNewOpenArea()
     {
-        if (m_IsNewAreaList.Count <= 0) { return -1; }
+        if (m_NewAreaIdxList.Count <= 0) { return -1; }
 
-        if (m_IsNewAreaIDList.Count > 0)
+        if (m_NewAreaIDList.Count > 0)
         {
             var saveData = SaveDataManager.GetSaveData();
-            for (int i = 0, max = m_IsNewAreaIDList.Count; i < max; ++i)
+            for (int i = 0, max = m_NewAreaIDList.Count; i < max; ++i)
             {
-                saveData.SetAreaNewOpen(m_IsNewAreaIDList[i]);
+                saveData.SetAreaNewOpen(m_NewAreaIDList[i]);
             }
-            m_IsNewAreaIDList.Clear();
+            m_NewAreaIDList.Clear();
         }
 
-        int idx = m_IsNewAreaList[0];
-        m_IsNewAreaList.RemoveAt(0);
+        int idx = m_NewAreaIdxList[0];
+        m_NewAreaIdxList.RemoveAt(0);
         m_NewOpenAreaIdx = idx;
 
         return idx;
@@ -101,14 +101,14 @@ public class StageAreaSelectMainList : MonoBehaviour
         m_AreaName     = m_UIAreaSelect.transform.Find("areaname/areaname").GetComponent<Text>();
         m_Animator     = m_UIAreaSelect.GetComponent<Animator>();
 
-		m_IsNewAreaList = new List<int>();
-		m_IsNewAreaIDList = new List<int>();
+		m_NewAreaIdxList = new List<int>();
+		m_NewAreaIDList = new List<int>();
         
         SetAreaName(stageAreaID);
 
         var saveData = SaveDataManager.GetSaveData();
-        int currentAreaID;
-        var totalNum = saveData.GetTotalAllStageCompleteNum(out currentAreaID);
+        int maxCompNum;
+        var totalNum = saveData.GetTotalAllStageCompleteNum(out maxCompNum);
         m_ButtonList     = new List<GameObject>();
         m_ButtonLockList = new List<GameObject>();
         int createNum    = stageAreaMastContainer.item.Count;
@@ -137,8 +137,8 @@ public class StageAreaSelectMainList : MonoBehaviour
                     goLock.SetActive(true);
                     button.interactable = false;
 
-					m_IsNewAreaList.Add(i);
-					m_IsNewAreaIDList.Add(stageAreaMastContainer.item[i].stageAreaID);
+					m_NewAreaIdxList.Add(i);
+					m_NewAreaIDList.Add(stageAreaMastContainer.item[i].stageAreaID);
                 }
                 else
                 {

@@ -59,9 +59,9 @@ public class StoryController
 
     private void SetLocalText(StoryID id, GameObject story_obj)
     {
-        var stage = Util.Find(story_obj.transform, "touch");
+        var touch = Util.Find(story_obj.transform, "touch");
         var text1 = MasterDBManager.GetLocalText(TextTag.STORY_TOUCH);
-        stage.GetComponent<Text>().text = text1;
+        touch.GetComponent<Text>().text = text1;
 
         var serif = Util.Find(story_obj.transform, "serif");
 

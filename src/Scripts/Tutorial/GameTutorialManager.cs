@@ -28,7 +28,7 @@ public class GameTutorialManager : MonoBehaviour {
 	/// <summary>
 	/// 現在のステージのチュートリアルIDを取得(無ければNONE)
 	/// </summary>
-	public TutorialID GetCurrntStageTutorialID()
+	public TutorialID GetCurrentStageTutorialID()
 	{
 		GameTutorialInfo info = FindObjectOfType<GameTutorialInfo>();
 		if (info == null)
@@ -41,7 +41,7 @@ public class GameTutorialManager : MonoBehaviour {
 	/// <summary>
 	/// チュートリアルを生成
 	/// </summary>
-	public void CreataTutorial(TutorialID id)
+	public void CreateTutorial(TutorialID id)
 	{
 		int idx = (int)id;
 		if (idx < 0 || idx >= m_PrefTutorial.Length)

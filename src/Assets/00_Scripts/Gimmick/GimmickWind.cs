@@ -10,7 +10,7 @@ public class GimmickWind : GimmickBase {
 		GimmickEffectManager.EffectID.WindSummer,
 		GimmickEffectManager.EffectID.WindAutumn,
 		GimmickEffectManager.EffectID.WindWinter,
-		GimmickEffectManager.EffectID.WindowDifficult,
+		GimmickEffectManager.EffectID.WindDifficult,
 	};
 
 	/// <summary>
@@ -67,7 +67,7 @@ public class GimmickWind : GimmickBase {
 		Rigidbody2D body = c.gameObject.GetComponent<Rigidbody2D>();
 		if (body == null) { return; }
 		GimmickEnemy body_sub = body.GetComponent<GimmickEnemy>();
-		if (body_sub != null && !body_sub.isAffectdedWave) {
+		if (body_sub != null && !body_sub.isAffectedWave) {
 			return;
 		}
 		body.AddForce(m_WindDirection*m_WindPower,ForceMode2D.Impulse);

@@ -25,7 +25,7 @@ public class PlayerObject : MonoBehaviour {
 	/// <summary>
 	/// 無敵時間.
 	/// </summary>
-	private const float INVISIBLE_TIME = 1.0f;
+	private const float INVINCIBLE_TIME = 1.0f;
 
 	/// <summary>
 	/// 加算するコインの数.
@@ -152,14 +152,14 @@ public class PlayerObject : MonoBehaviour {
 	/// <summary>
 	/// スーちゃんのシールド.
 	/// </summary>
-	/// <returns>The shide.</returns>
-	private GameObject m_Shide;
+	/// <returns>The shield.</returns>
+	private GameObject m_Shield;
 
 	/// <summary>
 	/// 無敵時間.
 	/// </summary>
-	/// <returns>The invisible time.</returns>
-	private float m_InvisibleTime = 0.0f;
+	/// <returns>The invincible time.</returns>
+	private float m_InvincibleTime = 0.0f;
 
 	/// <summary>
 	/// 繋がってるスーちゃんの紐エフェクト.
@@ -184,16 +184,16 @@ public class PlayerObject : MonoBehaviour {
 	/// <summary>
 	/// 無敵時間化どうか.
 	/// </summary>
-	/// <value><c>true</c> if is invisible; otherwise, <c>false</c>.</value>
-	public bool isInvisible {
+	/// <value><c>true</c> if is invincible; otherwise, <c>false</c>.</value>
+	public bool isInvincible {
 		get {
-			return m_InvisibleTime > 0.0f;
+			return m_InvincibleTime > 0.0f;
 		}
 	}	
 
 	void Awake () {
-		m_Shide = Util.Instantiate(m_PrefShide, transform);
-		m_String = m_Shide.GetComponent<PlayerStringEffectControl>();
+		m_Shield = Util.Instantiate(m_PrefShide, transform);
+		m_String = m_Shield.GetComponent<PlayerStringEffectControl>();
 	}
 
 	// Use this for initialization
@@ -227,7 +227,7 @@ public class PlayerObject : MonoBehaviour {
 		// ポーズしていて、タイトルでなければ更新しない.
 		if(!m_IsTitle && StageMain.IsPause()) { return; }
 		// 無敵時間更新.
-		if (m_InvisibleTime > 0.0f) { m_InvisibleTime -= GameTime.fixedDeltaTime; }
+		if (m_InvincibleTime > 0.0f) { m_InvincibleTime -= GameTime.fixedDeltaTime; }
 		// リスポーン処理.
 		if (m_IsRespawn) {
 			m_RespawnDelayTime -= GameTime.fixedDeltaTime;
@@ -237,7 +237,7 @@ public class PlayerObject : MonoBehaviour {
 					StageMain.AwakeAllGimmick();
 					StageMain.ResetAllGimmick();
 					StageMain.StartScoreTimer();
-					SetInvisibleTime(INVISIBLE_TIME, true); // 登場演出.
+					SetInvincibleTime(INVINCIBLE_TIME, true); // 登場演出.
 				}
 				SoundManager.PlaySE("SE_PLAYER_RESPAWN");
 				m_IsRespawn = false;
@@ -353,7 +353,7 @@ public class PlayerObject : MonoBehaviour {
 	/// </summary>
 	public void Respawn (float sec = RESPAWN_DELAY_TIME) {
 		// 無敵時間中はリスポーンさせない.
-		if (m_InvisibleTime > 0.0f) { return; }
+		if (m_InvincibleTime > 0.0f) { return; }
 		// ゴールしていたら処理を行わない.
 		if (m_IsGoal) { return; }
 		// リスポーン中でなければリスポーンさせる.
@@ -425,20 +425,20 @@ public class PlayerObject : MonoBehaviour {
 	/// </summary>
 	public void SetViewActive (bool active) {
 		m_View.SetActive(active);
-		m_Shide.SetActive(active);
+		m_Shield.SetActive(active);
 	}
 
 	/// <summary>
 	/// 無敵時間の設定.
 	/// </summary>
-	/// <param name="invisible_time">Invisible time.</param>
+	/// <param name="invincible_time">Invincible time.</param>
 	/// <param name="is_flash">Is flash.</param>
-	public void SetInvisibleTime (float invisible_time, bool is_flash) {
-		m_InvisibleTime = invisible_time;
+	public void SetInvincibleTime (float invincible_time, bool is_flash) {
+		m_InvincibleTime = invincible_time;
 		string method_name = "FlashView";
 		StopCoroutine(method_name);
 		if (is_flash) {
-			StartCoroutine(method_name, m_InvisibleTime);
+			StartCoroutine(method_name, m_InvincibleTime);
 		}
 	}
 

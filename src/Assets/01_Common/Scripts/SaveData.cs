@@ -206,11 +206,11 @@ public class SaveData
         }
 
         int clearSec = 0;
-        List<StageMast> stageContanier = MasterDBManager.GetStageMastFromAreaID(areaID);
-        int numStage = stageContanier.Count;
+        List<StageMast> stageContainer = MasterDBManager.GetStageMastFromAreaID(areaID);
+        int numStage = stageContainer.Count;
         for (int i = 0; i < numStage; i++)
         {
-            clearSec += Mathf.FloorToInt(GetStageClearSec(stageContanier[i].stageID)*100.0f);
+            clearSec += Mathf.FloorToInt(GetStageClearSec(stageContainer[i].stageID)*100.0f);
         }
 
         return clearSec * 10;
@@ -244,11 +244,11 @@ public class SaveData
     public int GetTotalStagePlayCount()
     {
         int num = 0;
-        List<StageMast> contanier = MasterDBManager.GetStageMastContainer().item;
-        int stageNum = contanier.Count;
+        List<StageMast> container = MasterDBManager.GetStageMastContainer().item;
+        int stageNum = container.Count;
         for (int i = 0; i < stageNum; i++)
         {
-            num += GetStagePlayCount(contanier[i].stageID);
+            num += GetStagePlayCount(container[i].stageID);
         }
 
         return num;

@@ -34,9 +34,9 @@ public class SaveDataManager : Singleton<SaveDataManager>
             {
                 using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
                 {
-                    using (AndroidJavaObject ojc_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+                    using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                     {
-                        using (AndroidJavaObject context = ojc_Activity.Call<AndroidJavaObject>("getFilesDir"))
+                        using (AndroidJavaObject context = obj_Activity.Call<AndroidJavaObject>("getFilesDir"))
                         {
                             string path = context.Call<string>("getCanonicalPath") + "/save.dat";
                             if (File.Exists(path))

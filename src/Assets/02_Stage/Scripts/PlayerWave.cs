@@ -101,7 +101,7 @@ public class PlayerWave : MonoBehaviour
         }
 
         GimmickEnemy ge = coll.gameObject.GetComponent<GimmickEnemy>();
-        if(ge != null && !ge.isAffectdedWave)
+        if(ge != null && !ge.isAffectedWave)
         {
             return;
         }

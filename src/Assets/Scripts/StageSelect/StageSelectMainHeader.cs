@@ -73,9 +73,9 @@ public class StageSelectMainHeader : MonoBehaviour
 		if (true)
 		{
 			var saveData = SaveDataManager.GetSaveData();
-			var staminaText = this.m_UIHeader.Find("coin/text001");
-			if (staminaText != null) {
-				m_CoinText = staminaText.GetComponent<Text>();
+			var coinText = this.m_UIHeader.Find("coin/text001");
+			if (coinText != null) {
+				m_CoinText = coinText.GetComponent<Text>();
 				m_CoinText.text = saveData.coinNum.ToString();
 			}
 		}
@@ -118,8 +118,8 @@ public class StageSelectMainHeader : MonoBehaviour
 	public void SetTotalCompNum()
 	{
 		var	saveData = SaveDataManager.GetSaveData();
-		int totalTimeMin;
-		int totalCompNum = saveData.GetTotalAllStageCompleteNum(out totalTimeMin);
+		int maxCompNum;
+		int totalCompNum = saveData.GetTotalAllStageCompleteNum(out maxCompNum);
 		this.m_TotalCompNumText.text = totalCompNum.ToString();
 	}
 

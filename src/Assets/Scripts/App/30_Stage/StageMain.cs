@@ -129,7 +129,6 @@ public class StageMain : Singleton<StageMain>
 		return t;
 	}
 	
-	// use
 	void Start()
 	{
 		System.GC.Collect();
@@ -143,8 +142,8 @@ public class StageMain : Singleton<StageMain>
 		string path = string.Format("Stage/stage_{0:0000}", stageID);
 		Debug.Log("Load: " + path);
 		TextAsset textJson = Resources.Load<TextAsset>(path);
-		Rect select;
-		StageSetGenerator.Load(JsonUtility.FromJson<StageSetData>(textJson.text), this.transform, out select);
+		Rect rect;
+		StageSetGenerator.Load(JsonUtility.FromJson<StageSetData>(textJson.text), this.transform, out rect);
 		
 		m_GimmickRoot = this.transform.Find("Gimmick");
 		if (m_GimmickRoot != null)
@@ -199,7 +198,7 @@ public class StageMain : Singleton<StageMain>
 		m_StageCamera = objStageCam.GetComponent<StageCamera>();
 		m_StageCamera.SetTarget(m_Player.transform);
 		
-		StageSetGenerator.CalcCameraOrthoSize(m_StageCamera.GetCamera(), ref select);
+		StageSetGenerator.CalcCameraOrthoSize(m_StageCamera.GetCamera(), ref rect);
 		m_CameraStartPos = m_PlayerGoal.transform.position;
 		m_StageCenterPos = m_StageCamera.transform.position;
 		m_StageCamera.MovePosition(m_CameraStartPos);
@@ -251,7 +250,6 @@ public class StageMain : Singleton<StageMain>
 		m_StoryReqFlag = false;
 	}
 	
-	// use
 	void Update()
 	{
 		if (!m_IsPause)
@@ -513,7 +511,7 @@ public class StageMain : Singleton<StageMain>
 	void ActExec_TutorialInit()
 	{
 		m_Timer.Init( 2.0f );
-		m_Tutorial.CreataTutorial( m_Tutorial.GetCurrntStageTutorialID() );
+		m_Tutorial.CreateTutorial( m_Tutorial.GetCurrentStageTutorialID() );
 	}
 
 	void ActExec_TutorialCheck()
@@ -766,7 +764,7 @@ public class StageMain : Singleton<StageMain>
 	}
 
 	//Main終了時処理
-	void ActExec_Exit()
+	void ActExec_MainExit()
 	{
 		//重力を戻す
 		m_Gravity.ChangeGravity(GimmickChangeGravity.eGravityDirection.Down);
@@ -787,7 +785,7 @@ public class StageMain : Singleton<StageMain>
 			ActExec_MainExec();
 			break;
 		case ActMode.eActID.Exit:
-			ActExec_Exit();
+			ActExec_MainExit();
 			break;
 		}
 	}
@@ -1282,7 +1280,7 @@ public class StageMain : Singleton<StageMain>
 	}
 
 	bool HasTutorial(){
-		return (m_Tutorial.GetCurrntStageTutorialID() == GameTutorialManager.TutorialID.NONE) ? false : true;
+		return (m_Tutorial.GetCurrentStageTutorialID() == GameTutorialManager.TutorialID.NONE) ? false : true;
 	}
 
 	bool HasStory(int timing){

@@ -30,7 +30,7 @@ public class GimmickChangeGravity : Singleton<GimmickChangeGravity>
 
 		Vector3 accel = Input.acceleration;
 
-        UpdateUIAcceralation(accel);
+        UpdateUIAcceleration(accel);
 
 		if (accel.x >= 0.5f) {
             if( Mathf.Abs( accel.y ) <= 0.5f ) {
@@ -59,7 +59,7 @@ public class GimmickChangeGravity : Singleton<GimmickChangeGravity>
 
     Animator m_UIGravityDirectionAnimator;
 
-    void UpdateUIAcceralation( Vector3 accel )
+    void UpdateUIAcceleration( Vector3 accel )
     {
         if( m_UIAcceleration == null || accel == Vector3.zero )
         {

@@ -15,7 +15,7 @@ public class GimmickEffectManager : Singleton<GimmickEffectManager>
 		WarpIn,
 		WarpOut,
 		Hit,
-		WindowDifficult,
+		WindDifficult,
 		
 		Max,
 	}

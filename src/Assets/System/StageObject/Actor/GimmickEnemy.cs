@@ -14,7 +14,7 @@ public class GimmickEnemy : GimmickBase
 	[SerializeField]
 	bool m_IsAffectedWave = true;
 
-	public bool isAffectdedWave { get { return m_IsAffectedWave; } }
+	public bool isAffectedWave { get { return m_IsAffectedWave; } }
 
 	void OnCollEnter(Collision2D c)
 	{

@@ -70,7 +70,7 @@ public class GimmickLauncher : GimmickBase
             PlayerObject player = m_LaunchBody.GetComponent<PlayerObject>();
             if (player != null)
             {
-                player.SetInvisibleTime(DELAY_TIME, false);
+                player.SetInvincibleTime(DELAY_TIME, false);
                 player.SetViewActive(false);
             }
             else
