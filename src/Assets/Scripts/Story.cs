@@ -161,7 +161,7 @@ public class StoryManager : Singleton<StoryManager>
 
     public static GameObject GetStoryPrefab(StoryID id)
     {
-        if ((id < 0) || ((int)id >= (int)StoryID.NUM)) { return null; }
+        if ((id < 0) || (id >= StoryID.NUM)) { return null; }
 
         return Singleton<StoryManager>.GetInstance().m_StoryPrefList[(int)id];
     }
@@ -220,7 +220,7 @@ public class StoryManager : Singleton<StoryManager>
 
     public static int GetMaxAnimNum(StoryID story_id)
     {
-        if ((story_id < 0) || ((int)story_id >= (int)StoryID.NUM)) { return -1; }
+        if ((story_id < 0) || (story_id >= StoryID.NUM)) { return -1; }
 
         return Singleton<StoryManager>.GetInstance().m_StoryInfoBuf[(int)story_id].maxAnimNum;
     }
@@ -247,7 +247,7 @@ public class StoryManager : Singleton<StoryManager>
 
     public static string GetAnimaStateName(StoryID story_id, int anim_count)
     {
-        if ((story_id < 0) || ((int)story_id >= (int)StoryID.NUM)) { return string.Empty; }
+        if ((story_id < 0) || (story_id >= StoryID.NUM)) { return string.Empty; }
 
         var storyPref = GetStoryPrefab(story_id);
 

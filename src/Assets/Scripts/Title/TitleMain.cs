@@ -31,7 +31,7 @@ public class TitleMain : MonoBehaviour
 
 		this.uiTitle.SetOnClickButton(OnClick);
 		if (Application.systemLanguage != SystemLanguage.Japanese) {
-			this.uiTitle.GetComponent<UISetupObject>().Find("bg/title_logo").GetComponent<Image>().sprite = this.spriteTitleLogoEn;
+			this.uiTitle.Find("bg/title_logo").GetComponent<Image>().sprite = this.spriteTitleLogoEn;
 		}
 		this.uiOption.SetActive(false);
 		this.m_ImageBGMOff = this.uiTitle.Find("button_bgm/off");

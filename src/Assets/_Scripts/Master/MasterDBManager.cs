@@ -177,7 +177,7 @@ public class MasterDBManager : Singleton<MasterDBManager> {
     static public string GetLocalText(TextTag tag)
     {
         // 範囲外
-        if ((int)tag < 0 || (int)tag >= (int)TextTag.Max)
+        if (tag < 0 || tag >= TextTag.Max)
         {
             Debug.LogError("TAG Error: " + tag);
             return string.Empty;
